@@ -227,7 +227,9 @@ namespace taldemex
       {
         Thread thisThread = Thread.CurrentThread;
         // SetProcessorAffinity exists only on Xbox 360 builds of XNA.
+#if XBOX
         thisThread.SetProcessorAffinity(new int[] { 3 });
+#endif
 
         LoadParams p = (LoadParams)param;
 

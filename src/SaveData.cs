@@ -256,6 +256,8 @@ namespace taldemex
             device = null;
             result = null;
             FinishedLoading = false;
+            // Without a device nothing can be saved until one is chosen again.
+            game.SavingEnabled = false;
         }
 
         /// <summary>

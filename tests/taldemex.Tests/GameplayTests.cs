@@ -1,0 +1,205 @@
+extern alias Game;
+
+using System.Linq;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+using static taldemex.Tests.GameHost;
+
+namespace taldemex.Tests
+{
+    public class GameplayTests
+    {
+        /// <summary>
+        /// Loads a zone as the loading screen's worker does, and enters play.
+        /// </summary>
+        static void Play(GameManager game, Zones zone)
+        {
+            ToMainMenu(false);
+            new LoadingScreen.ThreadedLoader().DoWork(new LoadingScreen.LoadParams(game, zone, 0));
+            game.ChangeScreen(Screens.Gameplay);
+        }
+
+        static Gem Star(Level level)
+        {
+            return level.Pickups.OfType<Gem>().Single(gem => gem.type == Gems.star);
+        }
+
+        [Fact]
+        public void EveryZoneThatZoneSelectStartsLoadsWithItsDoorsAndStar()
+        {
+            Run(game =>
+            {
+                foreach (Zones zone in Info.ZonesInfo.Keys.Where(zone => zone != Zones.Debug))
+                {
+                    Play(game, zone);
+                    var levels = game.CurrentZone.Levels;
+                    Assert.Equal(Info.ZonesInfo[zone].Levels, levels.Count);
+                    Assert.False(levels[0].Entrance.Open);
+                    Assert.False(levels.Last().Exit.Open);
+                    Assert.All(levels.Take(levels.Count - 1), level => Assert.True(level.Exit.Open));
+                    Assert.Equal(levels.Last().Exit.sprite.Position, Star(levels.Last()).sprite.Position);
+                    Assert.Equal(game.CurrentLevel.Entrance.sprite.Position, game.creature.sprite.Position);
+                    Step(5);
+                    Assert.True(IsOn(Screens.Gameplay));
+                }
+            });
+        }
+
+        [Fact]
+        public void StairsLeadUpToTheEntranceAndBackDownToTheExit()
+        {
+            Run(game =>
+            {
+                Play(game, Zones.Tutorial);
+                var levels = game.CurrentZone.Levels;
+
+                // The first floor's entrance leads nowhere.
+                game.creature.SetPosition(levels[0].Entrance.sprite.Position);
+                Step(1, Keys.LeftShift);
+                Assert.Equal(0, game.CurrentZone.CurrentLevel);
+
+                game.creature.SetPosition(levels[0].Exit.sprite.Position);
+                Step(1, Keys.LeftShift);
+                Assert.Equal(1, game.CurrentZone.CurrentLevel);
+                Assert.Equal(levels[1].Entrance.sprite.Position, game.creature.sprite.Position);
+
+                // Leaving is locked for 0.75 s after arriving.
+                Step(1, Keys.LeftShift);
+                Assert.Equal(1, game.CurrentZone.CurrentLevel);
+                Step(50);
+                Step(1, Keys.LeftShift);
+                Assert.Equal(0, game.CurrentZone.CurrentLevel);
+                Assert.Equal(levels[0].Exit.sprite.Position, game.creature.sprite.Position);
+            });
+        }
+
+        [Fact]
+        public void PickingUpTheStarWinsTheZoneAndShowsTheResults()
+        {
+            Run(game =>
+            {
+                Play(game, Zones.Tutorial);
+                game.CurrentZone.CurrentLevel = game.CurrentZone.Levels.Count - 1;
+                game.creature.SetPosition(Star(game.CurrentLevel).sprite.Position);
+                Step(1);
+                Assert.True(game.GameEnding);
+                Step(130);
+                Assert.True(IsOn(Screens.Results));
+                Assert.Equal((int)Stars.First, game.player.Stars[(int)Zones.Tutorial] & (int)Stars.First);
+            });
+        }
+
+        [Fact]
+        public void PauseThenQuitToMenuAsksFirstAndLeavesToZoneSelect()
+        {
+            Run(game =>
+            {
+                Play(game, Zones.Tutorial);
+                Tap(Keys.Escape);
+                Assert.True(game.IsPaused);
+                Tap(Keys.Down);
+                Tap(Keys.Down);
+                Tap(Keys.Enter);
+                Assert.True(IsOn(Screens.LeaveConfirmation));
+                Step(1);
+                Assert.True(Guide.IsVisible);
+                Guide.Answer(1);
+                Step(1);
+                Assert.True(game.IsPaused);
+
+                Tap(Keys.Down);
+                Tap(Keys.Down);
+                Tap(Keys.Enter);
+                Step(1);
+                Guide.Answer(0);
+                Step(1);
+                Assert.True(IsOn(Screens.ZoneSelect));
+            });
+        }
+
+        [Fact]
+        public void PlayStaysInPlayWithTheKeyboardAndPausesWhenTheControllerIsPulled()
+        {
+            Run(game =>
+            {
+                Play(game, Zones.Tutorial);
+                var start = game.creature.sprite.Position;
+                Step(10, Keys.Right);
+                Assert.True(IsOn(Screens.Gameplay));
+                Assert.NotEqual(start, game.creature.sprite.Position);
+
+                Game::Microsoft.Xna.Framework.Input.GamePad.Disconnected = true;
+                try
+                {
+                    Step(1);
+                    Assert.True(game.IsPaused);
+                }
+                finally
+                {
+                    Game::Microsoft.Xna.Framework.Input.GamePad.Disconnected = false;
+                }
+            });
+        }
+        [Fact]
+        public void ADoorUnderABlockCanBeUsedOnlyOnceTheBlockIsBroken()
+        {
+            Run(game =>
+            {
+                Play(game, Zones.One);
+                Level level = game.CurrentLevel;
+                Assert.True(level.Exit.Covered);
+                game.creature.SetPosition(level.Exit.sprite.Position);
+                Step(1, Keys.LeftShift);
+                Assert.Equal(0, game.CurrentZone.CurrentLevel);
+
+                Block cover = level.GetBlocks(level.Exit.sprite.GetCenter, 0).Single();
+                cover.TakeDamage(game, game.creature, 0, 100);
+                Step(1);
+                Assert.False(level.Exit.Covered);
+                Step(1, Keys.LeftShift);
+                Assert.Equal(1, game.CurrentZone.CurrentLevel);
+            });
+        }
+
+        [Fact]
+        public void ABombBreaksEverythingAroundItButAdamantiumAndSetsOffTheNextBomb()
+        {
+            Run(game =>
+            {
+                Play(game, Zones.Two);
+                // The first bomb on a floor whose neighbours hold another bomb: a chain.
+                var levels = game.CurrentZone.Levels;
+                Level level = levels.First(l => Bombs(l).Any(bomb => Bombs(l).Any(next => next != bomb && Near(bomb, next))));
+                game.CurrentZone.CurrentLevel = levels.IndexOf(level);
+                Block first = Bombs(level).First(bomb => Bombs(level).Any(next => next != bomb && Near(bomb, next)));
+                var around = level.GetBlocks(first.Center, 1).Where(block => block != first).ToList();
+                int score = game.creature.Score;
+
+                first.TakeDamage(game, game.creature, 0, 1);
+                Assert.True(first.Exploding);
+                Step(115);
+                Assert.Empty(level.Explosions);
+                Step(10);
+                Assert.Single(level.Explosions);
+                Assert.All(around.Where(block => block.BlockType == BlockTypes.Blocker), block => Assert.True(block.Solid));
+                Assert.All(around.Where(block => block.BlockType == BlockTypes.ExplosiveBlock), block => Assert.True(block.Exploding));
+                Assert.All(around.Where(block => block.BlockType != BlockTypes.Blocker && block.BlockType != BlockTypes.ExplosiveBlock && block.BlockType != BlockTypes.FakeBlocker),
+                    block => Assert.False(block.Solid));
+                Assert.True(game.creature.Score > score);
+                Step(30);
+                Assert.Empty(level.Explosions);
+            });
+        }
+
+        static System.Collections.Generic.IEnumerable<Block> Bombs(Level level)
+        {
+            return level.Blocks.OfType<Block>().Where(block => block.BlockType == BlockTypes.ExplosiveBlock);
+        }
+
+        static bool Near(Block one, Block other)
+        {
+            return System.Math.Abs(one.Center.X - other.Center.X) <= 60 && System.Math.Abs(one.Center.Y - other.Center.Y) <= 60;
+        }
+    }
+}
