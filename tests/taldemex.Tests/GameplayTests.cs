@@ -11,11 +11,11 @@ namespace taldemex.Tests
     public class GameplayTests
     {
         /// <summary>
-        /// Loads a zone as the loading screen's worker does, and enters play.
+        /// Loads a zone as the loading screen's worker does, and enters play, with saving on.
         /// </summary>
         static void Play(GameManager game, Zones zone)
         {
-            ToMainMenu(false);
+            ToMainMenu(true);
             new LoadingScreen.ThreadedLoader().DoWork(new LoadingScreen.LoadParams(game, zone, 0));
             game.ChangeScreen(Screens.Gameplay);
         }
@@ -86,6 +86,9 @@ namespace taldemex.Tests
                 Assert.True(game.GameEnding);
                 Step(130);
                 Assert.True(IsOn(Screens.Results));
+                // The results are saved: loading the save again brings the star back.
+                game.player.Stars = null;
+                game.LoadSave();
                 Assert.Equal((int)Stars.First, game.player.Stars[(int)Zones.Tutorial] & (int)Stars.First);
             });
         }
