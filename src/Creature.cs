@@ -699,7 +699,7 @@ namespace taldemex
                 {
                     g.Collect(this);
                 }
-                foreach(Pickup p in game.CurrentLevel.Pickups) {
+                foreach(Pickup p in currentLevel.Pickups) {
                     Gem gem = (Gem)p;
                     if (null != gem) {
                         gem.Finish();

@@ -74,6 +74,41 @@ namespace taldemex.Tests
             });
         }
 
+        /// <summary>
+        /// The tutorial's route as keys held for a number of updates: walk, stairs, punch, gems.
+        /// </summary>
+        static readonly (Keys key, int updates)[] TutorialRoute =
+        {
+            (Keys.Right, 72), (Keys.LeftShift, 1), (Keys.None, 45),
+            (Keys.Up, 12), (Keys.Right, 27), (Keys.Space, 27), (Keys.Right, 33), (Keys.Down, 12), (Keys.Right, 24),
+            (Keys.LeftShift, 1), (Keys.None, 45),
+            (Keys.Up, 12), (Keys.Right, 24), (Keys.Down, 24), (Keys.Right, 27), (Keys.Space, 27), (Keys.Right, 21),
+            (Keys.Up, 12), (Keys.Right, 36), (Keys.LeftShift, 1), (Keys.None, 45),
+            (Keys.Up, 12), (Keys.Right, 27), (Keys.Space, 27), (Keys.Right, 36), (Keys.Space, 18), (Keys.Right, 9),
+            (Keys.Down, 12), (Keys.Right, 24)
+        };
+
+        [Fact]
+        public void TheTutorialCanBePlayedToItsStarWithEveryGemCollected()
+        {
+            Run(game =>
+            {
+                Play(game, Zones.Tutorial);
+                foreach (var (key, updates) in TutorialRoute)
+                {
+                    if (key == Keys.None)
+                        Step(updates);
+                    else
+                        Step(updates, key);
+                }
+                Assert.True(game.GameEnding);
+                Assert.Equal(1, game.creature.rank);
+                Step(150);
+                Assert.True(IsOn(Screens.Results));
+                Assert.Equal((int)(Stars.First | Stars.Third), game.player.Stars[(int)Zones.Tutorial] & (int)(Stars.First | Stars.Third));
+            });
+        }
+
         [Fact]
         public void PickingUpTheStarWinsTheZoneAndShowsTheResults()
         {
@@ -127,10 +162,10 @@ namespace taldemex.Tests
             Run(game =>
             {
                 Play(game, Zones.Tutorial);
-                var start = game.creature.sprite.Position;
+                var start = game.creature.sprite.Position - game.CurrentLevel.Entrance.sprite.Position;
                 Step(10, Keys.Right);
                 Assert.True(IsOn(Screens.Gameplay));
-                Assert.NotEqual(start, game.creature.sprite.Position);
+                Assert.NotEqual(start, game.creature.sprite.Position - game.CurrentLevel.Entrance.sprite.Position);
 
                 Game::Microsoft.Xna.Framework.Input.GamePad.Disconnected = true;
                 try
