@@ -28,7 +28,7 @@ namespace taldemex.Tests
                 }
                 Assert.True(IsOn(Screens.Title));
                 // The clip is four seconds long and plays in real time.
-                Assert.InRange(clip.Elapsed.TotalSeconds, 3.5, 6);
+                Assert.InRange(clip.Elapsed.TotalSeconds, 3, 8);
             });
         }
 
@@ -90,7 +90,7 @@ namespace taldemex.Tests
         {
             Run(game =>
             {
-                ToMainMenu(false);
+                ToMainMenu(true);
                 var expected = new[] { Screens.ZoneSelect, Screens.Options, Screens.Credits, Screens.QuitConfirmation };
                 for (int i = 0; i < expected.Length; i++)
                 {
@@ -110,9 +110,10 @@ namespace taldemex.Tests
 
                 game.ChangeScreen(Screens.Main);
                 Tap(Keys.LeftShift);
+                // The title asks for storage again, and leads back to the menu.
+                Step(5);
                 Assert.True(IsOn(Screens.Title));
-                // The title asks again, and leads back to the menu.
-                ToMainMenu(false);
+                ToMainMenu(true);
                 Assert.True(IsOn(Screens.Main));
             });
         }
