@@ -89,7 +89,7 @@ namespace taldemex.Tests
         };
 
         [Fact]
-        public void TheTutorialCanBePlayedToItsStarWithEveryGemCollected()
+        public void TheTutorialIsPlayedToItsStarWithEveryGemAndTheResultIsSaved()
         {
             Run(game =>
             {
@@ -105,26 +105,10 @@ namespace taldemex.Tests
                 Assert.Equal(1, game.creature.rank);
                 Step(150);
                 Assert.True(IsOn(Screens.Results));
-                Assert.Equal((int)(Stars.First | Stars.Third), game.player.Stars[(int)Zones.Tutorial] & (int)(Stars.First | Stars.Third));
-            });
-        }
-
-        [Fact]
-        public void PickingUpTheStarWinsTheZoneAndShowsTheResults()
-        {
-            Run(game =>
-            {
-                Play(game, Zones.Tutorial);
-                game.CurrentZone.CurrentLevel = game.CurrentZone.Levels.Count - 1;
-                game.creature.SetPosition(Star(game.CurrentLevel).sprite.Position);
-                Step(1);
-                Assert.True(game.GameEnding);
-                Step(130);
-                Assert.True(IsOn(Screens.Results));
-                // The results are saved: loading the save again brings the star back.
+                // The results are saved: loading the save again brings the stars back.
                 game.player.Stars = null;
                 game.LoadSave();
-                Assert.Equal((int)Stars.First, game.player.Stars[(int)Zones.Tutorial] & (int)Stars.First);
+                Assert.Equal((int)(Stars.First | Stars.Third), game.player.Stars[(int)Zones.Tutorial] & (int)(Stars.First | Stars.Third));
             });
         }
 
