@@ -39,7 +39,6 @@ namespace taldemex
 
             sprite = new Sprite(game.Content.Load<Texture2D>("Tiles/Explosion"), position);
             sprite.SetNumberOfHorizontalFrames(4);
-            sprite.Height = sprite.Width;
             sprite.Position = center - new Vector2(sprite.Width / 2, sprite.Height / 2);
             sprite.LayerDepth = 1;
 
