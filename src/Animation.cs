@@ -113,9 +113,7 @@ namespace taldemex
             else if (creature.IsWhirlwind)
             {
                 whirlwindAnimation.Update(gameTime);
-                // The whirlwind frames are written to shockwaveSprite, so whirlwind and shockwave
-                // share one overlay sprite.
-                creature.shockwaveSprite.SetFrame(whirlwindAnimation.frames[whirlwindAnimation.CurrentFrame]);
+                creature.whirlwindSprite.SetFrame(whirlwindAnimation.frames[whirlwindAnimation.CurrentFrame]);
             }
 
             sprite.SetFrame(currentAnimation.frames[currentAnimation.CurrentFrame]);

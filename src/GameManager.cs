@@ -125,6 +125,7 @@ namespace taldemex {
 
             MusicVolume = data.musicVolume;
             SFXVolume = data.sfxVolume;
+            SetVolumes();
         }
 
         /// <summary>

@@ -147,8 +147,7 @@ namespace taldemex
             spriteBatch.End();
 
             spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
-            // Only the black fade overlay is drawn; the white fade just waits for full alpha.
-            if (FadingToBlack)
+            if (FadingToBlack || FadingToWhite)
             {
                 spriteBatch.Draw(pixel, new Rectangle(0, 0, 1280, 720), fadeColor);
             }

@@ -143,20 +143,17 @@ namespace taldemex
             {
                 level.Move(new Vector2((640 - v.sprite.Position.X), 0));
             }
-            // A door with X below 400 moves by X - 400, which is negative, so it moves further
-            // left.
             if (v.sprite.Position.X < 400)
             {
-                level.Move(new Vector2(v.sprite.Position.X - 400, 0));
+                level.Move(new Vector2(400 - v.sprite.Position.X, 0));
             }
             if (v.sprite.Position.Y > 350)
             {
                 level.Move(new Vector2(0, 350 - v.sprite.Position.Y));
             }
-            // A door with Y below 200 moves by Y - 200, which is negative, so it moves further up.
             if (v.sprite.Position.Y < 200)
             {
-                level.Move(new Vector2(0, v.sprite.Position.Y - 200));
+                level.Move(new Vector2(0, 200 - v.sprite.Position.Y));
             }
             
         }

@@ -68,7 +68,6 @@ namespace taldemex
             // no double damage
             damagedBlocks = new List<Block>();
             rank = creature.rank;
-            damage = creature.damage;
 
             game.PlayCue("Shockwave");
         }

@@ -46,10 +46,10 @@ namespace taldemex
       {
         if (timer <= 0)
         {
-          // With two frames, one step to the second frame is allowed; a second step reaches Width
+          // With two frames, one step to the second frame is allowed; a second step passes it
           // and ends the cycle.
-          sprite.SourceRectangle.X += sprite.Width / 2;
-          if (sprite.SourceRectangle.X >= sprite.Width)
+          sprite.SourceRectangle.X += sprite.FrameWidth;
+          if (sprite.SourceRectangle.X >= 2 * sprite.FrameWidth)
           {
             timer = Period;
             Active = false;

@@ -86,9 +86,11 @@ namespace taldemex
 
             if ((LessonsLearned & Lessons.Move) != Lessons.Move)
             {
+                displayButton = TutButtons.LeftThumbstick;
                 if (HasMoved)
                 {
                     LessonsLearned |= Lessons.Move;
+                    displayButton = TutButtons.None;
                 }
             }
             else if ((LessonsLearned & Lessons.UseDoor) != Lessons.UseDoor)

@@ -117,6 +117,19 @@ namespace taldemex.Tests
             Step(1);
         }
 
+        /// <summary>
+        /// The mean colour of the frame drawn last, each channel from 0 to 1.
+        /// </summary>
+        public static Vector3 ScreenMean()
+        {
+            var pixels = new Color[1280 * 720];
+            spriteBatch.GraphicsDevice.GetBackBufferData(pixels);
+            Vector3 sum = Vector3.Zero;
+            foreach (Color pixel in pixels)
+                sum += pixel.ToVector3();
+            return sum / pixels.Length;
+        }
+
         public static bool IsOn(Screens screen)
         {
             return currentScreen.GetValue(game) == game.ScreenDict[screen];

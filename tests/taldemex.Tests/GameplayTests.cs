@@ -1,6 +1,7 @@
 extern alias Game;
 
 using System.Linq;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -40,6 +41,8 @@ namespace taldemex.Tests
                     Assert.All(levels.Take(levels.Count - 1), level => Assert.True(level.Exit.Open));
                     Assert.Equal(levels.Last().Exit.sprite.Position, Star(levels.Last()).sprite.Position);
                     Assert.Equal(game.CurrentLevel.Entrance.sprite.Position, game.creature.sprite.Position);
+                    // Each floor is loaded centred on its entrance.
+                    Assert.All(levels, level => Assert.True(new Rectangle(400, 200, 241, 151).Contains(level.Entrance.sprite.Position)));
                     Step(5);
                     Assert.True(IsOn(Screens.Gameplay));
                 }
@@ -103,12 +106,45 @@ namespace taldemex.Tests
                 }
                 Assert.True(game.GameEnding);
                 Assert.Equal(1, game.creature.rank);
-                Step(150);
+                // The win fades the screen to white before the results.
+                Step(110);
+                Assert.True(ScreenMean().X > .8f && ScreenMean().Z > .8f);
+                Step(40);
                 Assert.True(IsOn(Screens.Results));
                 // The results are saved: loading the save again brings the stars back.
                 game.player.Stars = null;
                 game.LoadSave();
                 Assert.Equal((int)(Stars.First | Stars.Third), game.player.Stars[(int)Zones.Tutorial] & (int)(Stars.First | Stars.Third));
+            });
+        }
+
+        [Fact]
+        public void AShockwaveWaveHitsThreeTimesHarderAndTheWhirlwindAuraTurnsThroughItsFrames()
+        {
+            Run(game =>
+            {
+                Play(game, Zones.Tutorial);
+                // To the rock that the tutorial's route punches three times on the second floor.
+                foreach (var (key, updates) in TutorialRoute.Take(5))
+                    Step(updates, key);
+                Block rock = game.CurrentLevel.GetBlocks(game.creature.AttackPoints[0].ToVector2(), 0).Single();
+                Assert.Equal(BlockTypes.GrayBlock, rock.BlockType);
+                Assert.True(rock.Solid);
+
+                game.creature.PickUpGem(new Gem(game, BlockTypes.PurpleGem, Vector2.Zero));
+                Assert.True(game.creature.IsShockwave);
+                Tap(Keys.Space);
+                Step(10);
+                Assert.False(rock.Solid);
+
+                game.creature.PickUpGem(new Gem(game, BlockTypes.BlueGem, Vector2.Zero));
+                var frames = new System.Collections.Generic.HashSet<int>();
+                for (int i = 0; i < 60; i++)
+                {
+                    Step(1);
+                    frames.Add(game.creature.whirlwindSprite.SourceRectangle.X);
+                }
+                Assert.Equal(4, frames.Count);
             });
         }
 

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Reflection;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -25,8 +27,12 @@ namespace taldemex.Tests
                 Assert.Contains("<musicVolume>60</musicVolume>", File.ReadAllText(SaveFile));
 
                 game.MusicVolume = 0;
+                game.SetVolumes();
                 game.LoadSave();
                 Assert.Equal(60, game.MusicVolume);
+                // The loaded volume reaches the music at once.
+                object music = typeof(AudioManager).GetField("musicCategory", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(game.audioManager);
+                Assert.Equal(.6f, ((float[])typeof(AudioCategory).GetField("_volume", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(music))[0], 3);
                 Assert.Equal(15, game.player.Stars.Length);
             });
         }
