@@ -108,7 +108,8 @@ namespace taldemex.Tests
                 Assert.Equal(1, game.creature.rank);
                 // The win fades the screen to white before the results.
                 Step(110);
-                Assert.True(ScreenMean().X > .8f && ScreenMean().Z > .8f);
+                Vector3 mean = ScreenMean();
+                Assert.True(mean.X > .8f && mean.Y > .8f && mean.Z > .8f);
                 Step(40);
                 Assert.True(IsOn(Screens.Results));
                 // The results are saved: loading the save again brings the stars back.
