@@ -25,6 +25,8 @@ namespace taldemex
         Cue berserkBGM;
         Cue whirlwindBGM;
         Cue shockwaveBGM;
+        // Set when BecomeInactive pauses the main track, so BecomeActive resumes only that.
+        bool bgmPausedWhileInactive;
 
         GameManager game;
 
@@ -156,6 +158,7 @@ namespace taldemex
             if (bgm != null && bgm.IsPlaying)
             {
                 bgm.Pause();
+                bgmPausedWhileInactive = true;
             }
             if (berserkBGM != null && berserkBGM.IsPlaying)
             {
@@ -168,6 +171,11 @@ namespace taldemex
             if (berserkBGM != null && berserkBGM.IsPaused)
             {
                 berserkBGM.Resume();
+            }
+            if (bgmPausedWhileInactive)
+            {
+                bgm.Resume();
+                bgmPausedWhileInactive = false;
             }
         }
 

@@ -36,9 +36,8 @@ namespace taldemex
             textPosition = new Vector2(buttonSprite.Position.X + buttonSprite.Width / 2 + 3, buttonSprite.Position.Y + buttonSprite.Height / 4 - 4);
 
             font = game.Content.Load<SpriteFont>("scoreFont");
-            // Offsets the text left by half of the length of its measured size vector, not by half
-            // its width alone.
-            textPosition.X -= (font.MeasureString(text).Length() / 2);
+            // Offsets the text left by half its measured width.
+            textPosition.X -= (font.MeasureString(text).X / 2);
             
         }        
 

@@ -595,7 +595,7 @@ namespace taldemex
                 if (!g.Covered)
                 {
                     if (g.type != Gems.star && g.type != Gems.diamond && g.type != Gems.blue && g.type != Gems.purple) {
-                        if (Vector2.Distance(this.sprite.GetCenter, g.sprite.GetCenter) < gemGrabDistance)
+                        if (Vector2.Distance(this.sprite.GetCenter, g.sprite.GetCenter) < gemGrabDistance && !WhirlwindGems.Contains(g))
                         {
                             WhirlwindGems.Add(g);
                         }
@@ -1077,9 +1077,9 @@ namespace taldemex
             }
 
 
-            // This step always runs after the one above. The smaller depth is applied first and
-            // the other axis only if still colliding.
-            if (correctionX.X <= correctionY.Y)
+            // With equal votes, the smaller depth is applied first and the other axis only if
+            // still colliding.
+            else if (correctionX.X <= correctionY.Y)
             {
                 correctCollision(correctionX, true);
 
@@ -1451,6 +1451,8 @@ namespace taldemex
         /// </summary>
         internal void StartBerserk()
         {
+            // A whirlwind still running is ended first, so its sound does not play on unreferenced.
+            if (IsWhirlwind) EndWhirlwind();
             this.CreatureState = CreatureState.Berserk;
             speed = berserkSpeed;
             specialTimer = specialTime;
@@ -1464,6 +1466,8 @@ namespace taldemex
 
         private void StartShockwave()
         {
+            // A whirlwind still running is ended first, so its sound does not play on unreferenced.
+            if (IsWhirlwind) EndWhirlwind();
 
             speed = shockwaveSpeed;
             specialTimer = specialTime;
@@ -1473,6 +1477,8 @@ namespace taldemex
 
         private void StartWhirlwind()
         {
+            // A whirlwind still running is ended first, so its sound does not play on unreferenced.
+            if (IsWhirlwind) EndWhirlwind();
             speed = whirlwindSpeed;
             specialTimer = specialTime;
             this.CreatureState = CreatureState.Whirlwind;

@@ -18,7 +18,7 @@ namespace taldemex
             textPosition = new Microsoft.Xna.Framework.Vector2(buttonSprite.Position.X + buttonSprite.Width / 2 +3, buttonSprite.Position.Y + buttonSprite.Height / 4 -4);
 
             font = game.Content.Load<SpriteFont>("scoreFont");
-            textPosition.X -= (font.MeasureString(text).Length() / 2);
+            textPosition.X -= (font.MeasureString(text).X / 2);
 
             // Extra offset that fits the text onto the smaller texture.
             textPosition.X += 5;

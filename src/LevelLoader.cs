@@ -76,9 +76,11 @@ namespace taldemex
             Texture2D DropsImage = SplitImage(game.GraphicsDevice, levelSheet,
                 new Rectangle((levelSheet.Width / 3), 0, levelSheet.Width / 3, levelSheet.Height));
 
-            // The argument order maps the left third onto the parameter named blocks and the
-            // middle third onto drops, despite the local names.
-            LoadLevel(zone, BackdropImage, BlocksImage, DropsImage);
+            LoadLevel(zone, BackdropImage, DropsImage, BlocksImage);
+            // The panels are read into the level above, so the GPU copies can go.
+            BackdropImage.Dispose();
+            BlocksImage.Dispose();
+            DropsImage.Dispose();
 
         }
         void LoadLevel(Zone zone, Texture2D background, Texture2D drops, Texture2D blocks)

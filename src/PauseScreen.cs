@@ -94,10 +94,10 @@ namespace taldemex
                     if (currentButtonNumber > buttons.Count - 1)
                         currentButtonNumber = buttons.Count-1;
                 }
+                currentButton.Highlight();
                 // The sound plays only when the selection really changed.
                 if (origButton != currentButton)
                 {
-                    currentButton.Highlight();
                     game.PlayCue("UI_Select");
                 }
             }

@@ -269,7 +269,7 @@ namespace taldemex
             return (currentRoundGamepadState.IsButtonDown(button) && lastRoundGamepadState.IsButtonUp(button));
         }
         // Action3
-        public bool PressedAction3 { get { return currentRoundKeyboardState.IsKeyDown(Keys.RightShift) || currentRoundGamepadState.IsButtonDown(Buttons.X); } }
+        public bool PressedAction3 { get { return PressedUpKey(Keys.RightShift) || PressedUpButton(Buttons.X); } }
 
 
         public bool IsLeftTSPressedUp

@@ -179,6 +179,7 @@ namespace taldemex
                 if (!playingBGM)
                 {
                     game.PlayBGM("Main_Title");
+                    game.GemManager.RestartTimer();
                     playingBGM = true;
                 }
             }

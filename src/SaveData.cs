@@ -132,7 +132,8 @@ namespace taldemex
             IAsyncResult result =
                 device.BeginOpenContainer(folderName, null, null);
             result.AsyncWaitHandle.WaitOne();
-            StorageContainer container = device.EndOpenContainer(result);
+            // Disposed on return, or when opening the file throws.
+            using StorageContainer container = device.EndOpenContainer(result);
             // FileMode.Open throws if the file is missing, so callers check SaveExists first.
             Stream stream = container.OpenFile(fileName, FileMode.Open);
             try
@@ -167,7 +168,8 @@ namespace taldemex
 
         internal void SaveData(SaveData data)
         {
-            if (!Guide.IsVisible && device.IsConnected && game.SavingEnabled==true)
+            // The SavingEnabled test comes before device is touched, as in CreateOrLoadSave.
+            if (game.SavingEnabled==true && !Guide.IsVisible && device.IsConnected)
             {
                 try
                 {
@@ -185,7 +187,8 @@ namespace taldemex
                     // Wait for the WaitHandle to become signaled.
                     result.AsyncWaitHandle.WaitOne();
 
-                    StorageContainer container =
+                    // Disposed on the way out of the try, also when the write fails.
+                    using StorageContainer container =
                         device.EndOpenContainer(result);
 
                     // Create the file.
@@ -193,7 +196,7 @@ namespace taldemex
 
 
                     // Open the file.
-                    Stream stream = container.OpenFile(fileName,
+                    using Stream stream = container.OpenFile(fileName,
                         FileMode.Open);
 
                     // Save data
@@ -237,8 +240,7 @@ namespace taldemex
 
             StorageContainer container = device.EndOpenContainer(result);
 
-            // SaveExists opens the container a second time while this one is still open.
-            if (device.IsConnected && SaveExists())
+            if (device.IsConnected && container.FileExists(fileName))
                 container.DeleteFile(fileName);
 
             container.Dispose();

@@ -33,24 +33,22 @@ namespace taldemex
 
         public void Center()
         {
-            // MeasureString returns width and height, and Length() is the length of that vector,
-            // so the shift grows a little with the line height too. The text must be set before
-            // this call.
-            Position.X -= (float)font.MeasureString(Text).Length() / 2;
+            // The text must be set before this call.
+            Position.X -= (float)font.MeasureString(Text).X / 2;
             
 
         }
 
         public void RightJustify()
         {
-            // Shifts left by the measured length of the current text, so the stored position
+            // Shifts left by the measured width of the current text, so the stored position
             // becomes the right edge.
-            Position.X -= (float)font.MeasureString(Text).Length();
+            Position.X -= (float)font.MeasureString(Text).X;
         }
 
         internal void CenterText()
         {
-            Position.X -= (float)font.MeasureString(Text).Length() / 2;
+            Position.X -= (float)font.MeasureString(Text).X / 2;
         }
     }
 }

@@ -178,8 +178,8 @@ namespace taldemex
         {
             get
             {
-                // Any non-solid block within range 2 counts as broken, so empty space already near
-                // the creature can also mark the lesson learned.
+                // Any non-solid block within range 2 counts as broken. Empty cells hold no block, so
+                // they do not count.
                 foreach (Block item in game.CurrentLevel.GetBlocks(game.creature.Center, 2))
                 {
                     if (!item.Solid)

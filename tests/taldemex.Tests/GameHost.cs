@@ -130,6 +130,14 @@ namespace taldemex.Tests
             return sum / pixels.Length;
         }
 
+        /// <summary>
+        /// The value of a field that the game keeps private.
+        /// </summary>
+        public static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
         public static bool IsOn(Screens screen)
         {
             return currentScreen.GetValue(game) == game.ScreenDict[screen];

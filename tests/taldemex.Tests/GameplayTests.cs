@@ -3,6 +3,7 @@ extern alias Game;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 using static taldemex.Tests.GameHost;
@@ -112,6 +113,9 @@ namespace taldemex.Tests
                 Assert.True(mean.X > .8f && mean.Y > .8f && mean.Z > .8f);
                 Step(40);
                 Assert.True(IsOn(Screens.Results));
+                // After ten seconds the title music starts and the falling gems wait for it again.
+                Step(11 * 60);
+                Assert.False(Field<bool>(game.GemManager, "MoreGems"));
                 // The results are saved: loading the save again brings the stars back.
                 game.player.Stars = null;
                 game.LoadSave();
@@ -139,6 +143,12 @@ namespace taldemex.Tests
                 Assert.False(rock.Solid);
 
                 game.creature.PickUpGem(new Gem(game, BlockTypes.BlueGem, Vector2.Zero));
+                // A gem two cells ahead is taken into the pull once, not again every frame.
+                Level level = game.CurrentLevel;
+                int cell = level.Blocks.Cast<Block>().ToList().IndexOf(rock), height = level.Blocks.GetLength(1);
+                level.Pickups[cell / height + 1, cell % height] = new Gem(game, BlockTypes.RedGem, new Vector2(rock.HitRectangle.X + 60, rock.HitRectangle.Y));
+                Step(5);
+                Assert.Single(game.creature.WhirlwindGems);
                 var frames = new System.Collections.Generic.HashSet<int>();
                 for (int i = 0; i < 60; i++)
                 {
@@ -157,6 +167,10 @@ namespace taldemex.Tests
                 Play(game, Zones.Tutorial);
                 Tap(Keys.Escape);
                 Assert.True(game.IsPaused);
+                // Up on the top button keeps it highlighted (frame 2).
+                Tap(Keys.Up);
+                Sprite resume = Field<System.Collections.Generic.List<Button>>(game.ScreenDict[Screens.Pause], "buttons")[0].buttonSprite;
+                Assert.Equal(resume.FrameWidth, resume.SourceRectangle.X);
                 Tap(Keys.Down);
                 Tap(Keys.Down);
                 Tap(Keys.Enter);
@@ -187,6 +201,20 @@ namespace taldemex.Tests
                 Step(10, Keys.Right);
                 Assert.True(IsOn(Screens.Gameplay));
                 Assert.NotEqual(start, game.creature.sprite.Position - game.CurrentLevel.Entrance.sprite.Position);
+                // The HUD centres the time on the screen and ends the score at x 1210.
+                TextSprite time = Field<TextSprite>(game.creature, "timerText"), score = Field<TextSprite>(game.creature, "scoreText");
+                Assert.Equal(640, time.Position.X + Field<SpriteFont>(time, "font").MeasureString(time.Text).X / 2, 1);
+                Assert.Equal(1210, score.Position.X + Field<SpriteFont>(score, "font").MeasureString(score.Text).X, 1);
+
+                // Sliding down the left wall, across the joins of its blocks, keeps the creature
+                // against it and not pushed off by twice the overlap.
+                Step(40, Keys.Left);
+                Step(20, Keys.Up);
+                for (int i = 0; i < 30; i++)
+                {
+                    Step(1, Keys.Left, Keys.Down);
+                    Assert.Equal(game.CurrentLevel.Blocks[0, 1].HitRectangle.Right, game.creature.Rectangle.Left);
+                }
 
                 Game::Microsoft.Xna.Framework.Input.GamePad.Disconnected = true;
                 try
