@@ -26,7 +26,6 @@ namespace taldemex.Tests
 
         static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
         static readonly MethodInfo setKeys = typeof(Keyboard).GetMethod("SetKeys", BindingFlags.Static | BindingFlags.NonPublic);
-        static readonly FieldInfo currentScreen = typeof(GameManager).GetField("CurrentScreen", BindingFlags.Instance | BindingFlags.NonPublic);
         static GameManager game;
         static SpriteBatch spriteBatch;
         static TimeSpan total;
@@ -48,7 +47,7 @@ namespace taldemex.Tests
                     var game1 = new Game1();
                     // Initialize, LoadContent (which builds the GameManager) and one frame.
                     game1.RunOneFrame();
-                    game = (GameManager)typeof(Game1).GetField("gameManager", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(game1);
+                    game = Field<GameManager>(game1, "gameManager");
                     spriteBatch = new SpriteBatch(game1.GraphicsDevice);
                 }
                 catch (Exception e)
@@ -140,7 +139,7 @@ namespace taldemex.Tests
 
         public static bool IsOn(Screens screen)
         {
-            return currentScreen.GetValue(game) == game.ScreenDict[screen];
+            return Field<object>(game, "CurrentScreen") == game.ScreenDict[screen];
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Reflection;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -31,8 +30,8 @@ namespace taldemex.Tests
                 game.LoadSave();
                 Assert.Equal(60, game.MusicVolume);
                 // The loaded volume reaches the music at once.
-                object music = typeof(AudioManager).GetField("musicCategory", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(game.audioManager);
-                Assert.Equal(.6f, ((float[])typeof(AudioCategory).GetField("_volume", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(music))[0], 3);
+                AudioCategory music = Field<AudioCategory>(game.audioManager, "musicCategory");
+                Assert.Equal(.6f, Field<float[]>(music, "_volume")[0], 3);
                 Assert.Equal(15, game.player.Stars.Length);
             });
         }
