@@ -614,8 +614,8 @@ namespace taldemex
             {
                 Vector2 direction = this.sprite.GetCenter - g.sprite.GetCenter;
                 direction.Normalize();
-                Vector2 directionThisFrame = direction * gemPullSpeed * (float)gameTime.ElapsedGameTime.TotalSeconds;
-                g.Move(directionThisFrame);
+                Vector2 movement = direction * gemPullSpeed * (float)gameTime.ElapsedGameTime.TotalSeconds;
+                g.Move(movement);
             }
         }
         private void ShockwaveAttack(GameTime gameTime)
@@ -844,10 +844,10 @@ namespace taldemex
                 // stay aligned.
                 if (direction.Length() > 0)
                 {
-                    float temp = (float)Math.Atan2(direction.Y, direction.X);
-                    sprite.Rotation = temp;
-                    berserkSprite.Rotation = temp;
-                    shockwaveSprite.Rotation = temp;
+                    float angle = (float)Math.Atan2(direction.Y, direction.X);
+                    sprite.Rotation = angle;
+                    berserkSprite.Rotation = angle;
+                    shockwaveSprite.Rotation = angle;
                 }
                 #endregion
             }

@@ -321,10 +321,10 @@ namespace taldemex {
             }
         }
 
-        internal void PlayBGM(string p)
+        internal void PlayBGM(string name)
         {
             StopBGM();
-            audioManager.PlayBGM(p);
+            audioManager.PlayBGM(name);
         }
 
         internal void StopBGM()
@@ -520,9 +520,9 @@ namespace taldemex {
             return G.GameEnding;
         } }
 
-        internal void GuideSafetyWait(int p)
+        internal void GuideSafetyWait(int maxDuration)
         {
-            // Always waits 3000 regardless of p.
+            // Always waits 3000 regardless of maxDuration.
             SaveManager.GuideSafetyWait(3000);
         }
     }

@@ -139,27 +139,27 @@ namespace taldemex
 
             // Tiles[0,0] and the last tile must be non-null here, because their positions set the
             // black bars.
-            Tile upperRight = Tiles[0, 0];
-            Tile lowerLeft = Tiles[Tiles.GetLength(0) - 1, Tiles.GetLength(1) - 1];
+            Tile upperLeft = Tiles[0, 0];
+            Tile lowerRight = Tiles[Tiles.GetLength(0) - 1, Tiles.GetLength(1) - 1];
 
             // The black bars cover any part of the 1280x720 screen that lies outside the tile grid
             // once it is scrolled.
-            if (upperRight.sprite.Position.X > 0)
-                spriteBatch.Draw(pixel, new Rectangle(0, 0, (int)upperRight.sprite.Position.X, 720), Color.Black);
+            if (upperLeft.sprite.Position.X > 0)
+                spriteBatch.Draw(pixel, new Rectangle(0, 0, (int)upperLeft.sprite.Position.X, 720), Color.Black);
 
-            if (upperRight.sprite.Position.Y > 0)
-                spriteBatch.Draw(pixel, new Rectangle(0, 0, 1280, (int)upperRight.sprite.Position.Y), Color.Black);
+            if (upperLeft.sprite.Position.Y > 0)
+                spriteBatch.Draw(pixel, new Rectangle(0, 0, 1280, (int)upperLeft.sprite.Position.Y), Color.Black);
 
-            if (lowerLeft.sprite.DrawRectangle.Right < 1280)
+            if (lowerRight.sprite.DrawRectangle.Right < 1280)
             {
-                int w = 1280 - lowerLeft.sprite.DrawRectangle.Right;
-                spriteBatch.Draw(pixel, new Rectangle(lowerLeft.sprite.DrawRectangle.Right, 0, w, 720), Color.Black);
+                int w = 1280 - lowerRight.sprite.DrawRectangle.Right;
+                spriteBatch.Draw(pixel, new Rectangle(lowerRight.sprite.DrawRectangle.Right, 0, w, 720), Color.Black);
             }
 
-            if (lowerLeft.sprite.DrawRectangle.Bottom < 720)
+            if (lowerRight.sprite.DrawRectangle.Bottom < 720)
             {
-                int h = 720 - lowerLeft.sprite.DrawRectangle.Bottom;
-                spriteBatch.Draw(pixel, new Rectangle(0, lowerLeft.sprite.DrawRectangle.Bottom, 1280, h), Color.Black);
+                int h = 720 - lowerRight.sprite.DrawRectangle.Bottom;
+                spriteBatch.Draw(pixel, new Rectangle(0, lowerRight.sprite.DrawRectangle.Bottom, 1280, h), Color.Black);
             }
         }
 
@@ -283,9 +283,9 @@ namespace taldemex
             return count;
         }
 
-        internal void AddExplosion(Vector2 vector2)
+        internal void AddExplosion(Vector2 position)
         {
-            Explosions.Add(new Explosion(game, vector2));
+            Explosions.Add(new Explosion(game, position));
         }
 
         public void AddParticles(Point location, int particleOffset)
@@ -395,13 +395,13 @@ namespace taldemex
 
             return t;
         }
-        private Point FindArrayLocation(Vector2 vector2)
+        private Point FindArrayLocation(Vector2 position)
         {
             // Converts a screen position to grid indices by first removing the scroll offset.
             // Example: with offset (-120, 0), a centre at X 150 gives (150 + 120) / BLOCK_SIZE.
             // The int cast truncates toward zero, so positions up to one block left of or above
             // the grid still map to index 0.
-            Point p = new Point((int)((vector2.X - offset.X) / CONSTANTS.BLOCK_SIZE), (int)((vector2.Y - offset.Y) / CONSTANTS.BLOCK_SIZE));
+            Point p = new Point((int)((position.X - offset.X) / CONSTANTS.BLOCK_SIZE), (int)((position.Y - offset.Y) / CONSTANTS.BLOCK_SIZE));
             return p;
         }
 

@@ -133,29 +133,29 @@ namespace taldemex
         public static void CenterLevel(Level level, Doors door)
         {
             // Holds whichever door the level is centred on.
-            Door v;
+            Door centerDoor;
             if(door == Doors.Entrance)
-                v = level.Entrance;
+                centerDoor = level.Entrance;
             else
-                v = level.Exit;
+                centerDoor = level.Exit;
 
             // Keeps the door between x 400 and 640 and between y 200 and 350. A door at x 700
             // moves the level by -60.
-            if (v.sprite.Position.X > 640)
+            if (centerDoor.sprite.Position.X > 640)
             {
-                level.Move(new Vector2((640 - v.sprite.Position.X), 0));
+                level.Move(new Vector2((640 - centerDoor.sprite.Position.X), 0));
             }
-            if (v.sprite.Position.X < 400)
+            if (centerDoor.sprite.Position.X < 400)
             {
-                level.Move(new Vector2(400 - v.sprite.Position.X, 0));
+                level.Move(new Vector2(400 - centerDoor.sprite.Position.X, 0));
             }
-            if (v.sprite.Position.Y > 350)
+            if (centerDoor.sprite.Position.Y > 350)
             {
-                level.Move(new Vector2(0, 350 - v.sprite.Position.Y));
+                level.Move(new Vector2(0, 350 - centerDoor.sprite.Position.Y));
             }
-            if (v.sprite.Position.Y < 200)
+            if (centerDoor.sprite.Position.Y < 200)
             {
-                level.Move(new Vector2(0, 200 - v.sprite.Position.Y));
+                level.Move(new Vector2(0, 200 - centerDoor.sprite.Position.Y));
             }
             
         }
@@ -194,8 +194,8 @@ namespace taldemex
             {
                 if (colorData[i].A > 0)
                 {
-                    Block j = new Block(game, ColorToBlock(colorData[i]), new Vector2(x, y));
-                    level.Blocks[x, y] = j;
+                    Block block = new Block(game, ColorToBlock(colorData[i]), new Vector2(x, y));
+                    level.Blocks[x, y] = block;
                 }
                 
                 x++;

@@ -119,9 +119,9 @@ namespace taldemex
     public override void ChangeButton( int xDirection, int yDirection )
     {
       Button former = currentButton;
-      bool SFXPlayed = false;
+      bool soundSetting = false;
       // Captured before the change, so a right press at 100% SFX plays no test sound.
-      bool totalSFX = game.SFXVolume == 100;
+      bool previouslyMax = game.SFXVolume == 100;
       currentButton.UnHighlight();
 
       if (xDirection < 0)
@@ -137,11 +137,11 @@ namespace taldemex
         {
           sfxMinus.SetFrame(2);
           game.SFXVolume -= 10;
-          SFXPlayed = true;
+          soundSetting = true;
         }
 
         game.SetVolumes();
-        if (SFXPlayed)
+        if (soundSetting)
         {
           // The test cue plays after SetVolumes so it is heard at the new level.
           game.PlayCue("Gem_Pickup");
@@ -158,12 +158,12 @@ namespace taldemex
         {
           sfxPlus.SetFrame(4);
           game.SFXVolume += 10;
-          SFXPlayed = true;
+          soundSetting = true;
         }
 
         game.SetVolumes();
 
-        if (SFXPlayed && !totalSFX)
+        if (soundSetting && !previouslyMax)
         {
           game.PlayCue("Gem_Pickup");
         }

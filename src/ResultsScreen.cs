@@ -14,7 +14,7 @@ namespace taldemex
     class ResultsScreen : Screen
     {
         Sprite background;
-        Sprite foreGround;
+        Sprite foreground;
 
         List<Sprite> sprites;
         List<TextSprite> textSprites;
@@ -40,7 +40,7 @@ namespace taldemex
             : base(game)
         {
             background = new Sprite(game.Content.Load<Texture2D>("UI/Results"), new Vector2(0, 0));
-            foreGround = new Sprite(game.Content.Load<Texture2D>("UI/Results_Front"), new Vector2(0, 0));
+            foreground = new Sprite(game.Content.Load<Texture2D>("UI/Results_Front"), new Vector2(0, 0));
             highScoreAnimation = new Animation(new int[] { 1, 2, 3, 4 }, .25f, true);
             HighScoreImage1 = new Sprite(game.Content.Load<Texture2D>("UI/NewHighScore"), new Vector2(50, 110));
             HighScoreImage1.Visible = false;
@@ -229,7 +229,7 @@ namespace taldemex
                 exitButton.Draw(spriteBatch);
             }
 
-            foreGround.Draw(spriteBatch); 
+            foreground.Draw(spriteBatch); 
             
             spriteBatch.End();
         }

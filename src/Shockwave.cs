@@ -96,11 +96,11 @@ namespace taldemex
                 // blocks
                 foreach (Block block in game.CurrentLevel.GetBlocks(sprite.GetCenter, 2))
                 {
-                    Rectangle playerRect = sprite.DrawRectangle;
+                    Rectangle waveRectangle = sprite.DrawRectangle;
 
                     // damagedBlocks ensures a block is hit once per wave, even if it overlaps the
                     // wave over several frames.
-                    if (playerRect.Intersects(block.HitRectangle))
+                    if (waveRectangle.Intersects(block.HitRectangle))
                     {
                         if (!damagedBlocks.Contains(block))
                         {

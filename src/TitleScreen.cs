@@ -15,7 +15,7 @@ namespace taldemex
     class TitleScreen : Screen
     {
         Sprite background;
-        Sprite foreGround;
+        Sprite foreground;
 
         // control help from tween timer
         List<PlayerIndex> indexes;
@@ -40,7 +40,7 @@ namespace taldemex
         {
             // load that title screen
             background = new Sprite(game.Content.Load<Texture2D>("UI/Title_Screen_Back"), new Vector2(0, 0));
-            foreGround = new Sprite(game.Content.Load<Texture2D>("UI/Title_Screen_Front"), new Vector2(0, 0));
+            foreground = new Sprite(game.Content.Load<Texture2D>("UI/Title_Screen_Front"), new Vector2(0, 0));
 
 
             // control help
@@ -219,7 +219,7 @@ namespace taldemex
             background.Draw(spriteBatch);
             game.DrawGems(spriteBatch);
 
-            foreGround.Draw(spriteBatch);
+            foreground.Draw(spriteBatch);
 
             spriteBatch.End();
         }

@@ -70,7 +70,7 @@ namespace taldemex
         /// For the first 10 updates the start position is re-read, so movement while the level
         /// settles does not count as moving.
         /// </summary>
-        int SetPosition = 10;
+        int startPositionUpdates = 10;
 
 
 
@@ -78,10 +78,10 @@ namespace taldemex
 
         public void Update(GameTime gameTime)
         {
-            if (SetPosition > 0)
+            if (startPositionUpdates > 0)
             {
                 lastFramePosition = game.creature.Center;
-                SetPosition--;
+                startPositionUpdates--;
             }
 
             if ((LessonsLearned & Lessons.Move) != Lessons.Move)

@@ -147,9 +147,9 @@ namespace taldemex
             while (CurrentZone.button.buttonSprite.DrawRectangle.Top >= ZoneColumnBottom)
             {
                 scrollBarInside.Position.Y += scrollHeight;
-                foreach (ZonePreview zin in zoneColumn)
+                foreach (ZonePreview preview in zoneColumn)
                 {
-                    zin.Move(new Vector2(0, -88));
+                    preview.Move(new Vector2(0, -88));
                 }
             }
 
@@ -286,9 +286,9 @@ namespace taldemex
                         if (currentRect.Bottom <= ZoneColumnTop )
                         {
                             scrollBarInside.Position.Y -= scrollHeight;
-                            foreach (ZonePreview zin in zoneColumn)
+                            foreach (ZonePreview preview in zoneColumn)
                             {
-                                zin.Move(new Vector2(0, 88));
+                                preview.Move(new Vector2(0, 88));
 
                             }
                         }
@@ -309,9 +309,9 @@ namespace taldemex
                         if (CurrentZone.button.buttonSprite.DrawRectangle.Top >= ZoneColumnBottom)
                         {
                             scrollBarInside.Position.Y += scrollHeight;
-                            foreach (ZonePreview zin in zoneColumn)
+                            foreach (ZonePreview preview in zoneColumn)
                             {
-                                zin.Move(new Vector2(0, -88));
+                                preview.Move(new Vector2(0, -88));
 
                             }
                         }
@@ -357,16 +357,16 @@ namespace taldemex
             label.Draw(spriteBatch);
             game.DrawGems(spriteBatch);
             
-            foreach (ZonePreview zppre in zoneColumn)
+            foreach (ZonePreview preview in zoneColumn)
             {
-                Rectangle rect = zppre.button.buttonSprite.DrawRectangle;
+                Rectangle rect = preview.button.buttonSprite.DrawRectangle;
                 // Rows that are even partly outside the column band are skipped rather than
                 // clipped.
                 if (rect.Top >= ZoneColumnTop)
                 {
-                    if (zppre.button.buttonSprite.DrawRectangle.Bottom <= ZoneColumnBottom)
+                    if (preview.button.buttonSprite.DrawRectangle.Bottom <= ZoneColumnBottom)
                     {
-                        zppre.Draw(spriteBatch);
+                        preview.Draw(spriteBatch);
                     }
                 }
             }
@@ -720,7 +720,7 @@ namespace taldemex
 
             }
 
-            internal void Move(Vector2 vector2)
+            internal void Move(Vector2 direction)
             {
             }
         }
