@@ -301,11 +301,11 @@ namespace taldemex
                 {
                     frame = 4;
                 }
-                else if ((float)((float)HP / (float)MaxHP) < 0.33f)
+                else if ((float)HP / MaxHP < 0.33f)
                 {
                     frame = 3;
                 }
-                else if ((float)HP / (float)MaxHP < 0.66f)
+                else if ((float)HP / MaxHP < 0.66f)
                 {
                     frame = 2;
                 }
@@ -375,8 +375,7 @@ namespace taldemex
         {
             get
             {
-                Rectangle rect = this.sprite.DrawRectangle;
-                return new Vector2(rect.Center.X, sprite.DrawRectangle.Center.Y);
+                return new Vector2(sprite.DrawRectangle.Center.X, sprite.DrawRectangle.Center.Y);
             }
         }
 

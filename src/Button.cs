@@ -96,9 +96,6 @@ namespace taldemex
         /// <param name="multiplier">Value ranging from 0 -> 1</param>
         public void ChangeHeight(float multiplier)
         {
-            var origHeight = buttonSprite.Height;
-            var newHeight = (int)(multiplier * buttonSprite.Height);
-            
             buttonSprite.Height = (int)(multiplier * buttonSprite.Height);
         }
         /// <summary>

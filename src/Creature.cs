@@ -251,15 +251,11 @@ namespace taldemex
             timerText = new TextSprite(font, "Time Left: " + Timer, new Vector2(CONSTANTS.SCREEN_WIDTH / 2, 60));
             highScoreText = new TextSprite(smallFont, "High Score: " + Score, new Vector2(gemX, 96));
             gemCount = new TextSprite(smallFont, "", new Vector2(0, 0));
-            gemX = 920;
-            gemX += 22;
-            int gemY = 480;
 
             speed = normalSpeed;
 
-            gemX = 920;
             int gemSpacing = 55;
-            gemY = 430;
+            int gemY = 430;
             // The gem icons are placed 55 pixels apart at x = 920, 975, 1030 and 1085, all on row
             // 430.
             uiSprites = new List<Sprite>{
@@ -269,7 +265,6 @@ namespace taldemex
                 new Sprite(game.Content.Load<Texture2D>("Gems/Gem_Diamond_Clear"), new Vector2(gemX + gemSpacing * 3, gemY))
             };
 
-            gemX = 920;
             gemY = 236;
             // The rank check boxes are stacked 30 pixels apart at y = 236, 266, 296, 326 and 356;
             // the last one is nudged to 357.
@@ -1563,8 +1558,8 @@ namespace taldemex
 
             // Standard 2D rotation. Rotating (20,-18) by PiOver2 gives (18,20); with screen y
             // pointing down this turns clockwise on screen.
-            return new Vector2((float)((startingVector2.X) * Math.Cos(radians) - (startingVector2.Y) * Math.Sin(radians))
-                               , (float)((startingVector2.X) * Math.Sin(radians) + (startingVector2.Y) * Math.Cos(radians)));
+            return new Vector2((float)(startingVector2.X * Math.Cos(radians) - startingVector2.Y * Math.Sin(radians))
+                               , (float)(startingVector2.X * Math.Sin(radians) + startingVector2.Y * Math.Cos(radians)));
 
         }
 

@@ -134,11 +134,11 @@ namespace taldemex
         /// </summary>
         int AddGroup(string header, string[] names, int y)
         {
-            credits.Add((new CreditsElement(new TextSprite(game.Content.Load<SpriteFont>("creditsHeader"), header, new Vector2(500, y)))));
+            credits.Add(new CreditsElement(new TextSprite(game.Content.Load<SpriteFont>("creditsHeader"), header, new Vector2(500, y))));
             y += 50;
             foreach (string name in names)
             {
-                credits.Add((new CreditsElement(new TextSprite(game.Content.Load<SpriteFont>("creditsNormal"), name, new Vector2(500, y)))));
+                credits.Add(new CreditsElement(new TextSprite(game.Content.Load<SpriteFont>("creditsNormal"), name, new Vector2(500, y))));
                 y += 20;
             }
             y += 50;

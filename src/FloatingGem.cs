@@ -18,13 +18,13 @@ namespace taldemex
         { 
             // Random.Next(0,11) gives 0 to 10, so after these steps rotationSpeed lies between
             // -0.25 and 0.25 in steps of 0.05, letting gems spin either way.
-            rotationSpeed = (float)game.Random.Next(0,11);
+            rotationSpeed = game.Random.Next(0,11);
             rotationSpeed -= 5.0f;
             rotationSpeed *= .05f;
             
             // Random.Next(40,100) gives 40 to 99, so fallSpeed lies between 4.0 and 9.9 pixels per
             // update.
-            fallSpeed = (float)game.Random.Next(40,100);
+            fallSpeed = game.Random.Next(40,100);
             fallSpeed *= .1f;
         
         }

@@ -516,8 +516,7 @@ namespace taldemex {
 
         public bool GameEnding
         { get {
-            Gameplay G = (Gameplay)ScreenDict[Screens.Gameplay];
-            return G.GameEnding;
+            return ((Gameplay)ScreenDict[Screens.Gameplay]).GameEnding;
         } }
 
         internal void GuideSafetyWait(int maxDuration)

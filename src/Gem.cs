@@ -141,7 +141,6 @@ namespace taldemex
             // to end it.
             if (type == Gems.star)
             {
-              Vector2 center = sprite.GetCenter;
               sprite.Width = (int)(sprite.Width * 1.1f);
               sprite.Height = (int)(sprite.Height * 1.1f);
             }
@@ -159,7 +158,7 @@ namespace taldemex
                 sprite.Height = (int)(0.99f * sprite.Height);
                 sprite.Position.X = center.X - sprite.Width / 2;
                 sprite.Position.Y = center.Y - sprite.Height / 2;
-                sprite.Position += (speed) * (direction);
+                sprite.Position += speed * direction;
               }
               else
               {

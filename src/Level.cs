@@ -401,8 +401,7 @@ namespace taldemex
             // Example: with offset (-120, 0), a centre at X 150 gives (150 + 120) / BLOCK_SIZE.
             // The int cast truncates toward zero, so positions up to one block left of or above
             // the grid still map to index 0.
-            Point p = new Point((int)((position.X - offset.X) / CONSTANTS.BLOCK_SIZE), (int)((position.Y - offset.Y) / CONSTANTS.BLOCK_SIZE));
-            return p;
+            return new Point((int)((position.X - offset.X) / CONSTANTS.BLOCK_SIZE), (int)((position.Y - offset.Y) / CONSTANTS.BLOCK_SIZE));
         }
 
         internal void StopSFX(bool regenerate)
@@ -435,8 +434,7 @@ namespace taldemex
             // The window is based on the creature's last-frame position, not its current one.
             Point point = FindArrayLocation(game.creature.LastFramePosition);
             Block[] blocks = CreateBlockArrayForCollisions(ref point);
-            List<Rectangle> rectangles = ConvertBlockArrayToRectangleList(ref blocks);
-            return rectangles;
+            return ConvertBlockArrayToRectangleList(ref blocks);
         }
 
         private Block[] CreateBlockArrayForCollisions(ref Point point)

@@ -89,10 +89,8 @@ namespace taldemex
             // A fixed seed gives every level the same random sequence each time it loads.
             game.Seed = new Random(101010);
 
-            bool SameSize = true;
-
             // Only pixel counts are compared, so a 4x2 and a 2x4 panel count as a match.
-            SameSize = CheckSize(background, drops) && CheckSize(drops, blocks);
+            bool SameSize = CheckSize(background, drops) && CheckSize(drops, blocks);
 
             if (!SameSize)
             {
@@ -273,18 +271,11 @@ namespace taldemex
         }
 
         /// <summary>
-        /// Throws on any colour not found in the dictionary; the None default is always
-        /// overwritten.
+        /// Throws on any colour not found in the dictionary.
         /// </summary>
         BlockTypes ColorToBlock(Color color)
         {
-            var blockType = BlockTypes.None;
-
-            blockType = blockTypeDict[color];
-
-
-            return blockType;
-
+            return blockTypeDict[color];
         } 
     }
 }

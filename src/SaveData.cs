@@ -146,7 +146,6 @@ namespace taldemex
                 madeNewSaveData = true;
                 // Waits up to 3000 ms for any Guide screen to close before going on.
                 GuideSafetyWait(3000);
-                bool temp = Guide.IsVisible;
                 ReturnSaveData = new SaveData();
                 ReturnSaveData.scores = new int[15];
                 ReturnSaveData.stars = new int[15];

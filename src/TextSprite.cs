@@ -34,7 +34,7 @@ namespace taldemex
         public void Center()
         {
             // The text must be set before this call.
-            Position.X -= (float)font.MeasureString(Text).X / 2;
+            Position.X -= font.MeasureString(Text).X / 2;
             
 
         }
@@ -43,12 +43,12 @@ namespace taldemex
         {
             // Shifts left by the measured width of the current text, so the stored position
             // becomes the right edge.
-            Position.X -= (float)font.MeasureString(Text).X;
+            Position.X -= font.MeasureString(Text).X;
         }
 
         internal void CenterText()
         {
-            Position.X -= (float)font.MeasureString(Text).X / 2;
+            Position.X -= font.MeasureString(Text).X / 2;
         }
     }
 }

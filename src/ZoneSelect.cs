@@ -120,19 +120,17 @@ namespace taldemex
             scrollBarInside = new Sprite(game.Content.Load<Texture2D>("UI/Scroll_Bar_Inside"), new Vector2(314, 256));
             scrollBarOutside = new Sprite(game.Content.Load<Texture2D>("UI/Scroll_Bar_Outside"), new Vector2(312, 238));
 
-            int sbH, sbiH;
             // Usable track length is the outside bar's height less 36 pixels.
-            sbH = scrollBarOutside.Height - 36;
-            sbiH = sbH;
+            int trackHeight = scrollBarOutside.Height - 36;
             // The thumb length is sized as if four rows were visible; with 9 zones the thumb is
             // 4/9 of the track.
-            float multiplier = (float)4 / (float)zoneColumn.Count;
+            float multiplier = 4f / zoneColumn.Count;
             
             // Each one-row scroll moves the thumb 1/count of the track, so with 9 zones the thumb
             // moves one ninth of the track per step.
-            scrollHeight = (int)(((float)1 / (float)zoneColumn.Count) * sbH);
+            scrollHeight = (int)(1f / zoneColumn.Count * trackHeight);
             
-            scrollBarInside.Height = (int)((float)sbiH * multiplier);
+            scrollBarInside.Height = (int)(trackHeight * multiplier);
             
             // Restores the zone that was selected when the screen was last left, which Leave
             // stores.
@@ -638,7 +636,7 @@ namespace taldemex
 
                 foreach (Sprite spr in StarSprites)
                 {
-                    spr.Position.X +=  + 200;
+                    spr.Position.X += 200;
                 }
 
 
