@@ -117,8 +117,7 @@ namespace taldemex
                     cue = game.audioManager.GetCue("Bomb_Warning");
                     break;
                 default:
-                    // Dividing by 60 prints the location back in tiles only if BLOCK_SIZE is 60.
-                    Console.WriteLine("Couldn't find case for BlockTypes " + blockType + " in constructor for Block at location "+location/60f);
+                    Console.WriteLine("Couldn't find case for BlockTypes " + blockType + " in constructor for Block at location "+location/CONSTANTS.BLOCK_SIZE);
                     textureName = "testBlock";
                     break;
             }

@@ -74,7 +74,7 @@ namespace taldemex
             /// </summary>
             int highestElementY()
             {
-                int highest = 720;
+                int highest = CONSTANTS.SCREEN_HEIGHT;
 
                 foreach (TextSprite item in strings)
                 {
@@ -121,7 +121,7 @@ namespace taldemex
         public void PopulateCredits()
         {
             // Credits begin at y = 720, just below the visible area, and scroll up into view.
-            int textPos = 720;
+            int textPos = CONSTANTS.SCREEN_HEIGHT;
             credits = new List<CreditsElement>();
             textPos = AddGroup("CyriMex Games", new string[] { "Alex Carter", "Blake Morgan", "Casey Reed", "Dana Quinn-Reed" }, textPos);
             textPos = AddGroup("Playtesters", new string[] { "Erin Walsh", "Frank Miles", "Glen Porter II", "Glen Porter III" }, textPos);

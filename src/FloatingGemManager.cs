@@ -43,7 +43,7 @@ namespace taldemex
       // The list is empty at this point, so this loop never runs.
       foreach (Gem gem in gems)
       {
-        gem.sprite.Position.Y = game.Random.Next(0, 720);
+        gem.sprite.Position.Y = game.Random.Next(0, CONSTANTS.SCREEN_HEIGHT);
       }
 
       MoreGemsTimer = MoreGemsTime;

@@ -100,7 +100,7 @@ namespace taldemex {
             // them.
             ChangeScreen(Screens.Intro);
             gameplayArea = new Rectangle(400, 300, 300, 200);
-            ScreenArea = new Rectangle(0, 0, 1280, 720);
+            ScreenArea = new Rectangle(0, 0, CONSTANTS.SCREEN_WIDTH, CONSTANTS.SCREEN_HEIGHT);
             
             saveManager = new SaveManager(this);
 

@@ -149,7 +149,7 @@ namespace taldemex
             spriteBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
             if (FadingToBlack || FadingToWhite)
             {
-                spriteBatch.Draw(pixel, new Rectangle(0, 0, 1280, 720), fadeColor);
+                spriteBatch.Draw(pixel, game.ScreenArea, fadeColor);
             }
             spriteBatch.End();
         }

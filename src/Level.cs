@@ -145,21 +145,21 @@ namespace taldemex
             // The black bars cover any part of the 1280x720 screen that lies outside the tile grid
             // once it is scrolled.
             if (upperLeft.sprite.Position.X > 0)
-                spriteBatch.Draw(pixel, new Rectangle(0, 0, (int)upperLeft.sprite.Position.X, 720), Color.Black);
+                spriteBatch.Draw(pixel, new Rectangle(0, 0, (int)upperLeft.sprite.Position.X, CONSTANTS.SCREEN_HEIGHT), Color.Black);
 
             if (upperLeft.sprite.Position.Y > 0)
-                spriteBatch.Draw(pixel, new Rectangle(0, 0, 1280, (int)upperLeft.sprite.Position.Y), Color.Black);
+                spriteBatch.Draw(pixel, new Rectangle(0, 0, CONSTANTS.SCREEN_WIDTH, (int)upperLeft.sprite.Position.Y), Color.Black);
 
-            if (lowerRight.sprite.DrawRectangle.Right < 1280)
+            if (lowerRight.sprite.DrawRectangle.Right < CONSTANTS.SCREEN_WIDTH)
             {
-                int w = 1280 - lowerRight.sprite.DrawRectangle.Right;
-                spriteBatch.Draw(pixel, new Rectangle(lowerRight.sprite.DrawRectangle.Right, 0, w, 720), Color.Black);
+                int w = CONSTANTS.SCREEN_WIDTH - lowerRight.sprite.DrawRectangle.Right;
+                spriteBatch.Draw(pixel, new Rectangle(lowerRight.sprite.DrawRectangle.Right, 0, w, CONSTANTS.SCREEN_HEIGHT), Color.Black);
             }
 
-            if (lowerRight.sprite.DrawRectangle.Bottom < 720)
+            if (lowerRight.sprite.DrawRectangle.Bottom < CONSTANTS.SCREEN_HEIGHT)
             {
-                int h = 720 - lowerRight.sprite.DrawRectangle.Bottom;
-                spriteBatch.Draw(pixel, new Rectangle(0, lowerRight.sprite.DrawRectangle.Bottom, 1280, h), Color.Black);
+                int h = CONSTANTS.SCREEN_HEIGHT - lowerRight.sprite.DrawRectangle.Bottom;
+                spriteBatch.Draw(pixel, new Rectangle(0, lowerRight.sprite.DrawRectangle.Bottom, CONSTANTS.SCREEN_WIDTH, h), Color.Black);
             }
         }
 
@@ -491,8 +491,7 @@ namespace taldemex
                 // 60-pixel cell above slot 1.
                 if (hardcodedBlocks[1] != Rectangle.Empty && hardcodedBlocks[3] != Rectangle.Empty)
                 {
-                    // The 60 here is a fixed cell size and does not follow CONSTANTS.BLOCK_SIZE.
-                    hardcodedBlocks[0] = new Rectangle(hardcodedBlocks[1].X, hardcodedBlocks[1].Y - 60, 60, 60);
+                    hardcodedBlocks[0] = new Rectangle(hardcodedBlocks[1].X, hardcodedBlocks[1].Y - CONSTANTS.BLOCK_SIZE, CONSTANTS.BLOCK_SIZE, CONSTANTS.BLOCK_SIZE);
                 }
             }
             if (hardcodedBlocks[2] == Rectangle.Empty)
@@ -501,7 +500,7 @@ namespace taldemex
                 // cell below slot 1.
                 if (hardcodedBlocks[1] != Rectangle.Empty && hardcodedBlocks[5] != Rectangle.Empty)
                 {
-                    hardcodedBlocks[2] = new Rectangle(hardcodedBlocks[1].X, hardcodedBlocks[1].Y + 60, 60, 60);
+                    hardcodedBlocks[2] = new Rectangle(hardcodedBlocks[1].X, hardcodedBlocks[1].Y + CONSTANTS.BLOCK_SIZE, CONSTANTS.BLOCK_SIZE, CONSTANTS.BLOCK_SIZE);
                 }
             }
             if (hardcodedBlocks[8] == Rectangle.Empty)
@@ -510,7 +509,7 @@ namespace taldemex
                 // one cell below slot 7.
                 if (hardcodedBlocks[5] != Rectangle.Empty && hardcodedBlocks[7] != Rectangle.Empty)
                 {
-                    hardcodedBlocks[8] = new Rectangle(hardcodedBlocks[7].X, hardcodedBlocks[7].Y + 60, 60, 60);
+                    hardcodedBlocks[8] = new Rectangle(hardcodedBlocks[7].X, hardcodedBlocks[7].Y + CONSTANTS.BLOCK_SIZE, CONSTANTS.BLOCK_SIZE, CONSTANTS.BLOCK_SIZE);
                 }
             }
             if (hardcodedBlocks[6] == Rectangle.Empty)
@@ -519,7 +518,7 @@ namespace taldemex
                 // cell above slot 7.
                 if (hardcodedBlocks[3] != Rectangle.Empty && hardcodedBlocks[7] != Rectangle.Empty)
                 {
-                    hardcodedBlocks[6] = new Rectangle(hardcodedBlocks[7].X, hardcodedBlocks[7].Y - 60, 60, 60);
+                    hardcodedBlocks[6] = new Rectangle(hardcodedBlocks[7].X, hardcodedBlocks[7].Y - CONSTANTS.BLOCK_SIZE, CONSTANTS.BLOCK_SIZE, CONSTANTS.BLOCK_SIZE);
                 }
             }
 
@@ -536,9 +535,9 @@ namespace taldemex
         /// </summary>
         public void FinishLoading()
         {
-            // GameArea assumes 60-pixel cells and does not include the scroll offset.
-            GameArea = new Rectangle(0, 0, Tiles.GetLength(0) * 60, Tiles.GetLength(1) * 60);
-            ViewArea = new Rectangle(0, 0, 1280, 720);
+            // GameArea does not include the scroll offset.
+            GameArea = new Rectangle(0, 0, Tiles.GetLength(0) * CONSTANTS.BLOCK_SIZE, Tiles.GetLength(1) * CONSTANTS.BLOCK_SIZE);
+            ViewArea = new Rectangle(0, 0, CONSTANTS.SCREEN_WIDTH, CONSTANTS.SCREEN_HEIGHT);
             SetTotalGems();
         }
 

@@ -17,7 +17,7 @@ namespace taldemex
         PlayerState state;
         VideoPlayer player = new VideoPlayer();
         Video video;
-        Rectangle screen = new Rectangle(0, 0, 1280, 720);
+        Rectangle screen = new Rectangle(0, 0, CONSTANTS.SCREEN_WIDTH, CONSTANTS.SCREEN_HEIGHT);
         public bool IsPlaying
         {
             get { return state == PlayerState.Playing; } 

@@ -46,7 +46,7 @@ namespace taldemex
             HighScoreImage1.Visible = false;
             HighScoreImage1.SetNumberOfHorizontalFrames(4);
             HighScoreImage1.Scale(0.5f);
-            HighScoreImage2 = new Sprite(game.Content.Load<Texture2D>("UI/NewHighScore"), new Vector2(1280 - 50, 90));
+            HighScoreImage2 = new Sprite(game.Content.Load<Texture2D>("UI/NewHighScore"), new Vector2(CONSTANTS.SCREEN_WIDTH - 50, 90));
             HighScoreImage2.Visible = false;
             HighScoreImage2.SetNumberOfHorizontalFrames(4);
             HighScoreImage2.Scale(0.5f);

@@ -49,8 +49,8 @@ namespace taldemex
             string spriteName;
             int spriteFrames = 1;
 
-            // Grid coordinates are turned into pixels here; the log message below divides by 60 to
-            // get the grid cell back.
+            // Grid coordinates are turned into pixels here; the log message below divides by BLOCK_SIZE
+            // to get the grid cell back.
             location *= CONSTANTS.BLOCK_SIZE;
 
             switch (blockType)
@@ -74,7 +74,7 @@ namespace taldemex
                     spriteName = "Tiles/Background_Obsidian";
                     break;
                 default:
-                    Console.WriteLine("Couldn't find case for BlockTypes " + blockType + " in constructor for Tile at location " + (location / 60));
+                    Console.WriteLine("Couldn't find case for BlockTypes " + blockType + " in constructor for Tile at location " + (location / CONSTANTS.BLOCK_SIZE));
                     spriteName = "testBLock";
                     break; 
             }

@@ -113,7 +113,7 @@ namespace taldemex
             {
                 // Rows are spaced 88 pixels apart starting at the column top: row 0 at 238, row 4
                 // at 590.
-                zoneColumn[i].MoveTo(new Vector2(340, 238 + 88 * i));
+                zoneColumn[i].MoveTo(new Vector2(340, ZoneColumnTop + 88 * i));
 
             }
 
